@@ -1,0 +1,12 @@
+namespace Priritia.Common.SharedLibrary.SystemInfo
+{
+    /// <summary>
+    /// Shared by ChromeInfo and ThunderbirdInfo. Each keeps its own retry date, so each probes the
+    /// registry at most once per 30 seconds.
+    /// </summary>
+    public class SystemInfoConst
+    {
+        /// <summary>Retry delay expressed in seconds.</summary>
+        internal const int RetryDelayInSeconds = 30;
+    }
+}
