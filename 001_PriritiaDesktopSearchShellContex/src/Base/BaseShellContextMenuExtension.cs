@@ -222,13 +222,14 @@ namespace Priritia.DesktopSearch.ShellContextMenu.Base
                         // Directory
                         hasAnyDirectory = true;
                         selectedItems.Add(new BaseSelectedItem(MenuExtensionType.Directory, path));
-                        continue;
                     }
-
-                    // File
-                    hasAnyFailure = true;
-                    // Files set hasAnyFailure, which later selects MenuExtensionType.File.
-                    selectedItems.Add(new BaseSelectedItem(MenuExtensionType.File, path));
+                    else
+                    {
+                        // File
+                        hasAnyFailure = true;
+                        // Files set hasAnyFailure, which later selects MenuExtensionType.File.
+                        selectedItems.Add(new BaseSelectedItem(MenuExtensionType.File, path));
+                    }
                 }
                 catch (FileNotFoundException)
                 {

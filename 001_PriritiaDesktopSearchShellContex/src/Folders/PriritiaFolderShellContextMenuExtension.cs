@@ -1,6 +1,5 @@
 using Priritia.DesktopSearch.ShellContextMenu.Base;
 using Priritia.DesktopSearch.ShellContextMenu.Base.MenuExtensions;
-using Priritia.DesktopSearch.ShellContextMenu.Core;
 using Priritia.DesktopSearch.ShellContextMenu.System.IO;
 using SharpShell.Attributes;
 using System.Linq;

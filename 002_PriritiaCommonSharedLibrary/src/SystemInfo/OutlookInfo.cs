@@ -588,7 +588,7 @@ public class OutlookInfo : IOutlookInfo
         // The registry's LastProduct value is preferred. Otherwise the file version of Outlook.exe
         // in the install folder is used.
         string text = OutlookVersionInfos[key].LocalMachineRegistry + "\\Common\\ProductVersion";
-        if (localMachine.ValueExists(text, "LastProduct", throwIfMissing: false))
+        if (localMachine.ValueExists(text, "LastProduct", throwOnException: false))
         {
             // A value that exists but is empty still returns true, with an empty string.
             buildNumber = localMachine.ReadString(text, "LastProduct", string.Empty);
@@ -624,7 +624,7 @@ public class OutlookInfo : IOutlookInfo
             text = Path.Combine("SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion\\Windows Messaging Subsystem", "Profiles");
             break;
         }
-        if (!registryManager.KeyExists(text, throwIfMissing: false))
+        if (!registryManager.KeyExists(text, throwOnException: false))
         {
             return false;
         }
@@ -665,7 +665,7 @@ public class OutlookInfo : IOutlookInfo
 
     private static bool MightBeInstalledButIsConfigured(string buildNumber, IRegistryManager currentUser, string regkeyPath, string bitness)
     {
-        if (!currentUser.KeyExists(regkeyPath, throwIfMissing: false))
+        if (!currentUser.KeyExists(regkeyPath, throwOnException: false))
         {
             SharedLogging.EnqueueMessage(SharedLogging.Level.Warn, "Outlook " + buildNumber + bitness + " might be installed but is not configured (no key)!\nRegistry: HKCU\\" + regkeyPath, null);
             return false;
@@ -689,9 +689,9 @@ public class OutlookInfo : IOutlookInfo
     {
         string text = Path.Combine(regkeyPath, "Profiles");
         // The fallback applies only to 2010 and older (enum values up to 140, so 97 through 2010).
-        if (!currentUser.KeyExists(text, throwIfMissing: false) && version <= Version.Version2010)
+        if (!currentUser.KeyExists(text, throwOnException: false) && version <= Version.Version2010)
         {
-            if (!currentUser.KeyExists("SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion\\Windows Messaging Subsystem", throwIfMissing: false))
+            if (!currentUser.KeyExists("SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion\\Windows Messaging Subsystem", throwOnException: false))
             {
                 SharedLogging.EnqueueMessage(SharedLogging.Level.Warn, "Outlook " + buildNumber + bitness + " is installed and configured but has no profile nor old profile!\nRegistry: HKCU\\" + regkeyPath, null);
                 return false;
@@ -699,7 +699,7 @@ public class OutlookInfo : IOutlookInfo
             text = Path.Combine("SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion\\Windows Messaging Subsystem", "Profiles");
         }
         // Configured means at least one profile subkey exists.
-        if (currentUser.GetSubKeyNames(text, throwIfMissing: false).Length != 0)
+        if (currentUser.GetSubKeyNames(text, throwOnException: false).Length != 0)
         {
             return true;
         }

@@ -1,6 +1,5 @@
 using Priritia.DesktopSearch.ShellContextMenu.Base.MenuExtensions;
 using Priritia.DesktopSearch.ShellContextMenu.Base.MenuExtensions.Files;
-using Priritia.DesktopSearch.ShellContextMenu.Core;
 using Priritia.DesktopSearch.ShellContextMenu.Resources;
 using System.Collections.Generic;
 using System.Linq;
