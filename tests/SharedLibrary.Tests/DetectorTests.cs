@@ -77,7 +77,10 @@ namespace Priritia.Common.SharedLibrary.Tests
                 Assert.True(LotusNotesInfo.IsInstalled());
                 Assert.Equal(Version, LotusNotesInfo.GetVersion());
 
-                Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Lotus\Notes", true).DeleteValue("Path");
+                using (var key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Lotus\Notes", true))
+                {
+                    key.DeleteValue("Path");
+                }
 
                 // The probe updates the version that GetVersion keeps for 30 seconds.
                 Assert.True(LotusNotesInfo.Is64Installed());
