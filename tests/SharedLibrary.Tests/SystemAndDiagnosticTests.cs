@@ -39,20 +39,20 @@ namespace Priritia.Common.SharedLibrary.Tests
         public void DllRegistering_ExitCodeOfRegsvr32()
         {
             var path = Environment.GetEnvironmentVariable("PATH");
-            var folder = Path.Combine(Path.GetTempPath(), "priritia-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            File.WriteAllText(Path.Combine(folder, "my lib.dll"), "");
-            Environment.SetEnvironmentVariable("PATH", Regsvr32Folder() + Path.PathSeparator + path);
-            try
+            using (var sandbox = new RegistrySandbox())
             {
-                Assert.Equal(0, DllRegistering.RegisterDll(folder, "my lib.dll"));
-                Assert.Equal(0, DllRegistering.UnregisterDll(folder, "my lib.dll"));
-                Assert.Equal(3, DllRegistering.RegisterDll(folder, "missing.dll"));
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("PATH", path);
-                Directory.Delete(folder, true);
+                File.WriteAllText(Path.Combine(sandbox.Folder, "my lib.dll"), "");
+                Environment.SetEnvironmentVariable("PATH", Regsvr32Folder() + Path.PathSeparator + path);
+                try
+                {
+                    Assert.Equal(0, DllRegistering.RegisterDll(sandbox.Folder, "my lib.dll"));
+                    Assert.Equal(0, DllRegistering.UnregisterDll(sandbox.Folder, "my lib.dll"));
+                    Assert.Equal(3, DllRegistering.RegisterDll(sandbox.Folder, "missing.dll"));
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable("PATH", path);
+                }
             }
         }
 
