@@ -63,15 +63,23 @@ namespace Priritia.Common.SharedLibrary.Tests
             Assert.Throws<RegistryManagerException>(() => m_registry.ReadInteger(m_keyPath, "Text"));
             Assert.Throws<RegistryManagerException>(() => m_registry.ReadString(m_keyPath, "Number"));
             Assert.Throws<RegistryManagerException>(() => m_registry.ReadLong(m_keyPath, "Text"));
-            Assert.Throws<RegistryManagerException>(() => m_registry.ReadBoolean(m_keyPath, "Number"));
+            Assert.True(m_registry.ReadBoolean(m_keyPath, "Number"));
+            // A bool is written as the string "True".
+            m_registry.WriteValue(m_keyPath, "Flag", true, false);
+            Assert.True(m_registry.ReadBoolean(m_keyPath, "Flag"));
+            Assert.True(m_registry.ReadBoolean(m_keyPath, "Flag", false));
         }
 
         [Fact]
         public void DefaultValueOverloads()
         {
             m_registry.WriteValue(m_keyPath, "Text", "hello", true);
+            m_registry.WriteValue(m_keyPath, "Number", 1, true);
 
             Assert.Equal("fallback", m_registry.ReadString(m_keyPath, "Missing", "fallback"));
+            Assert.Equal("fallback", m_registry.ReadString(m_keyPath, "Number", "fallback"));
+            Assert.Equal(7, m_registry.ReadInteger(m_keyPath, "Text", 7));
+            Assert.False(m_registry.ReadBoolean(m_keyPath, "Text", false));
             Assert.Equal(7L, m_registry.ReadLong(m_keyPath, "Text", 7L));
             // A missing value is null here; the default is only for a failed read.
             Assert.Null(m_registry.ReadInteger(m_keyPath, "Missing", 7));

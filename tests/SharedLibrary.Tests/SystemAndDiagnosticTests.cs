@@ -48,6 +48,8 @@ namespace Priritia.Common.SharedLibrary.Tests
                     Assert.Equal(0, DllRegistering.RegisterDll(sandbox.Folder, "my lib.dll"));
                     Assert.Equal(0, DllRegistering.UnregisterDll(sandbox.Folder, "my lib.dll"));
                     Assert.Equal(3, DllRegistering.RegisterDll(sandbox.Folder, "missing.dll"));
+                    // Still running when the wait ends.
+                    Assert.Equal(-1, DllRegistering.ExecuteProcess(sandbox.Folder, "sleep", "3", 0));
                 }
                 finally
                 {

@@ -63,7 +63,7 @@ namespace Priritia.Common.SharedLibrary.Diagnostic
         public static int ExecuteProcess(string workingDirectory, string processName, string arguments, int timeOutLimit)
         {
             // Run the .exe hidden.
-            var proc = Process.Start(new ProcessStartInfo(processName)
+            using (var proc = Process.Start(new ProcessStartInfo(processName)
             {
                 Arguments = arguments,
                 RedirectStandardOutput = false,
@@ -71,11 +71,14 @@ namespace Priritia.Common.SharedLibrary.Diagnostic
                 CreateNoWindow = true,
                 UseShellExecute = true,
                 WorkingDirectory = workingDirectory
-            });
-            // Wait for the potential elevation prompt shown.
-            WaitProcessExit(proc, timeOutLimit);
-            // -1 is returned when Process.Start gave no process object.
-            return proc?.ExitCode ?? -1;
+            }))
+            {
+                // Wait for the potential elevation prompt shown.
+                WaitProcessExit(proc, timeOutLimit);
+                // -1 is returned when Process.Start gave no process object or the process is still
+                // running after the wait.
+                return proc != null && proc.HasExited ? proc.ExitCode : -1;
+            }
         }
 
         /// <summary>

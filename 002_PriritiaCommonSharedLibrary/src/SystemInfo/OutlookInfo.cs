@@ -234,8 +234,8 @@ public class OutlookInfo : IOutlookInfo
         {
             InitializeOutlookVersionIfUninitialized();
             string text = ((int)s_version).ToString();
-            // Zero has no digit to split off, so "0" is returned as is.
-            if (!(text != "0"))
+            // Zero has no digit to split off, so "0" is returned as is, also when nothing was found.
+            if (s_version <= Version.VersionUnknown)
             {
                 return "0";
             }

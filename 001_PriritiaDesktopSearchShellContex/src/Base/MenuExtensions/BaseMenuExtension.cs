@@ -38,7 +38,7 @@ namespace Priritia.DesktopSearch.ShellContextMenu.Base.MenuExtensions
                 // Forms command="argument", e.g. /searchfolder="C:\A|C:\B".
                 var startInfo = new ProcessStartInfo(cdsPath, $"{command}=\"{argument}\"");
 
-                Process.Start(startInfo);
+                Process.Start(startInfo)?.Dispose();
                 Logging.Log($"Command post: {startInfo.FileName} {startInfo.Arguments}");
             }
             catch (Exception ex)

@@ -206,7 +206,7 @@ namespace Priritia.Common.SharedLibrary.System.Registry
             {
                 // Every failure, including a bad path, surfaces as RegistryManagerException.
                 throw new RegistryManagerException("Failed to check if keypath: '" + keyPath + "' exists.",
-                    e.InnerException);
+                    e);
             }
         }
 
@@ -240,7 +240,7 @@ namespace Priritia.Common.SharedLibrary.System.Registry
             }
             catch (Exception e)
             {
-                throw new RegistryManagerException("Failed to check if value: '" + valueName + "' exists at keypath: '" + keyPath + "'.", e.InnerException);
+                throw new RegistryManagerException("Failed to check if value: '" + valueName + "' exists at keypath: '" + keyPath + "'.", e);
             }
         }
 
@@ -324,7 +324,7 @@ namespace Priritia.Common.SharedLibrary.System.Registry
             }
             catch (Exception e)
             {
-                throw new RegistryManagerException(string.Format(ReadValueFailureMessage, valueName, keyPath), e.InnerException);
+                throw new RegistryManagerException(string.Format(ReadValueFailureMessage, valueName, keyPath), e);
             }
         }
 
@@ -337,7 +337,7 @@ namespace Priritia.Common.SharedLibrary.System.Registry
             {
                 return !ValueExists(keyPath, valueName) ? defaultValue : (string)GetValue(keyPath, valueName);
             }
-            catch (RegistryManagerException)
+            catch (Exception)
             {
                 return defaultValue;
             }
@@ -365,7 +365,7 @@ namespace Priritia.Common.SharedLibrary.System.Registry
             }
             catch (Exception e)
             {
-                throw new RegistryManagerException("Failed to create keypath: '" + keyPath + "'.", e.InnerException);
+                throw new RegistryManagerException("Failed to create keypath: '" + keyPath + "'.", e);
             }
         }
 
@@ -412,7 +412,7 @@ namespace Priritia.Common.SharedLibrary.System.Registry
             }
             catch (Exception e)
             {
-                throw new RegistryManagerException(string.Format("Failed to write value: '{0}' at keypath: '{1}', under the value name: '{2}'.", valueName, keyPath, value), e.InnerException);
+                throw new RegistryManagerException(string.Format("Failed to write value: '{0}' at keypath: '{1}', under the value name: '{2}'.", valueName, keyPath, value), e);
             }
         }
 
@@ -439,7 +439,7 @@ namespace Priritia.Common.SharedLibrary.System.Registry
             }
             catch (Exception e)
             {
-                throw new RegistryManagerException(string.Format(DeleteValueFailureMessage, valueName, keyPath), e.InnerException);
+                throw new RegistryManagerException(string.Format(DeleteValueFailureMessage, valueName, keyPath), e);
             }
         }
 
@@ -462,7 +462,7 @@ namespace Priritia.Common.SharedLibrary.System.Registry
             }
             catch (Exception e)
             {
-                throw new RegistryManagerException("Failed to delete key path: '" + keyPath + "'.", e.InnerException);
+                throw new RegistryManagerException("Failed to delete key path: '" + keyPath + "'.", e);
             }
         }
 
@@ -486,7 +486,7 @@ namespace Priritia.Common.SharedLibrary.System.Registry
             }
             catch (Exception e)
             {
-                throw new RegistryManagerException(string.Format(ReadValueFailureMessage, valueName, keyPath), e.InnerException);
+                throw new RegistryManagerException(string.Format(ReadValueFailureMessage, valueName, keyPath), e);
             }
         }
 
@@ -499,7 +499,7 @@ namespace Priritia.Common.SharedLibrary.System.Registry
             {
                 return (int?)GetValue(keyPath, valueName);
             }
-            catch (RegistryManagerException)
+            catch (Exception)
             {
                 return defaultValue;
             }
@@ -521,7 +521,7 @@ namespace Priritia.Common.SharedLibrary.System.Registry
             }
             catch (Exception e)
             {
-                throw new RegistryManagerException(string.Format(ReadValueFailureMessage, valueName, keyPath), e.InnerException);
+                throw new RegistryManagerException(string.Format(ReadValueFailureMessage, valueName, keyPath), e);
             }
         }
 
@@ -552,12 +552,12 @@ namespace Priritia.Common.SharedLibrary.System.Registry
 
                 using (var registryKey = BaseRegistryKey.OpenSubKey(keyPath))
                 {
-                    return (bool?)registryKey?.GetValue(valueName);
+                    return registryKey == null ? (bool?)null : Convert.ToBoolean(registryKey.GetValue(valueName));
                 }
             }
             catch (Exception e)
             {
-                throw new RegistryManagerException(string.Format(ReadValueFailureMessage, valueName, keyPath), e.InnerException);
+                throw new RegistryManagerException(string.Format(ReadValueFailureMessage, valueName, keyPath), e);
             }
         }
 
@@ -565,12 +565,12 @@ namespace Priritia.Common.SharedLibrary.System.Registry
         {
             try
             {
-                // Read as an integer: 0 gives false, any other number true, and a missing value
-                // null.
-                var value = (int?)GetValue(keyPath, valueName);
+                // 0 gives false, any other number true, "True" and "False" (as a bool is written)
+                // their value, and a missing value null.
+                var value = GetValue(keyPath, valueName);
                 return value == null ? (bool?)null : Convert.ToBoolean(value);
             }
-            catch (RegistryManagerException)
+            catch (Exception)
             {
                 return defaultValue;
             }
@@ -592,7 +592,7 @@ namespace Priritia.Common.SharedLibrary.System.Registry
             }
             catch (Exception e)
             {
-                throw new RegistryManagerException(string.Format(ReadSubkeyNamesFailureMessage, keyPath), e.InnerException);
+                throw new RegistryManagerException(string.Format(ReadSubkeyNamesFailureMessage, keyPath), e);
             }
         }
 
@@ -620,7 +620,7 @@ namespace Priritia.Common.SharedLibrary.System.Registry
             }
             catch (Exception e)
             {
-                throw new RegistryManagerException(string.Format(ReadSubkeyNamesFailureMessage, keyPath), e.InnerException);
+                throw new RegistryManagerException(string.Format(ReadSubkeyNamesFailureMessage, keyPath), e);
             }
         }
 
@@ -641,7 +641,7 @@ namespace Priritia.Common.SharedLibrary.System.Registry
             catch (Exception e)
             {
                 throw new RegistryManagerException(
-                    string.Format(ReadValueNamesFailureMessage, keyPath), e.InnerException);
+                    string.Format(ReadValueNamesFailureMessage, keyPath), e);
             }
         }
 
@@ -655,7 +655,7 @@ namespace Priritia.Common.SharedLibrary.System.Registry
             catch (Exception e)
             {
                 throw new RegistryManagerException(
-                    string.Format(ReadValueNamesFailureMessage, keyPath), e.InnerException);
+                    string.Format(ReadValueNamesFailureMessage, keyPath), e);
             }
         }
 
@@ -679,7 +679,7 @@ namespace Priritia.Common.SharedLibrary.System.Registry
             catch (Exception e)
             {
                 throw new RegistryManagerException(
-                    string.Format(ReadValueFailureMessage, valueName, keyPath), e.InnerException);
+                    string.Format(ReadValueFailureMessage, valueName, keyPath), e);
             }
         }
 
