@@ -130,59 +130,59 @@ public class OutlookInfo : IOutlookInfo
     {
         {
             InternalVersion.VersionC2R2016AndUpX64Win64,
-            new OutlookVersionInfo("\\SOFTWARE\\Microsoft\\Office\\ClickToRun\\REGISTRY\\MACHINE\\Software\\Microsoft\\Office\\16.0", "SOFTWARE\\Microsoft\\Office\\16.0", Version.VersionC2R2016AndUp, isX64Only: true)
+            new OutlookVersionInfo(OfficeC2R2016AndUp64OnWindows64Regkey, Office2016AndUpRegkey, Version.VersionC2R2016AndUp, isX64Only: true)
         },
         {
             InternalVersion.VersionC2R2016AndUpX86Win64,
-            new OutlookVersionInfo("\\SOFTWARE\\Microsoft\\Office\\ClickToRun\\REGISTRY\\MACHINE\\Software\\Wow6432Node\\Microsoft\\Office\\16.0", "SOFTWARE\\Microsoft\\Office\\16.0", Version.VersionC2R2016AndUp, isX64Only: true)
+            new OutlookVersionInfo(OfficeC2R2016AndUp86OnWindows64Regkey, Office2016AndUpRegkey, Version.VersionC2R2016AndUp, isX64Only: true)
         },
         {
             InternalVersion.VersionC2R2016AndUpX86Win86,
-            new OutlookVersionInfo("\\SOFTWARE\\Microsoft\\Office\\16.0\\ClickToRun\\REGISTRY\\MACHINE\\Software\\Microsoft\\Office\\16.0", "SOFTWARE\\Microsoft\\Office\\16.0", Version.VersionC2R2016AndUp, isX64Only: false)
+            new OutlookVersionInfo(OfficeC2R2016AndUp86OnWindows86Regkey, Office2016AndUpRegkey, Version.VersionC2R2016AndUp, isX64Only: false)
         },
         {
             InternalVersion.Version2016AndUp,
-            new OutlookVersionInfo("SOFTWARE\\Microsoft\\Office\\16.0", "SOFTWARE\\Microsoft\\Office\\16.0", Version.Version2016, isX64Only: false)
+            new OutlookVersionInfo(Office2016AndUpRegkey, Office2016AndUpRegkey, Version.Version2016, isX64Only: false)
         },
         {
             InternalVersion.VersionC2R2013X64Win64,
-            new OutlookVersionInfo("\\SOFTWARE\\Microsoft\\Office\\ClickToRun\\REGISTRY\\MACHINE\\Software\\Microsoft\\Office\\15.0", "SOFTWARE\\Microsoft\\Office\\15.0", Version.VersionC2R2013, isX64Only: true)
+            new OutlookVersionInfo(OfficeC2R201364OnWindows64Regkey, Office2013Regkey, Version.VersionC2R2013, isX64Only: true)
         },
         {
             InternalVersion.VersionC2R2013X86Win64,
-            new OutlookVersionInfo("\\SOFTWARE\\Microsoft\\Office\\ClickToRun\\REGISTRY\\MACHINE\\Software\\Wow6432Node\\Microsoft\\Office\\15.0", "SOFTWARE\\Microsoft\\Office\\15.0", Version.VersionC2R2013, isX64Only: true)
+            new OutlookVersionInfo(OfficeC2R201386OnWindows64Regkey, Office2013Regkey, Version.VersionC2R2013, isX64Only: true)
         },
         {
             InternalVersion.VersionC2R2013X86Win86,
-            new OutlookVersionInfo("\\SOFTWARE\\Microsoft\\Office\\15.0\\ClickToRun\\REGISTRY\\MACHINE\\Software\\Microsoft\\Office\\15.0", "SOFTWARE\\Microsoft\\Office\\15.0", Version.VersionC2R2013, isX64Only: false)
+            new OutlookVersionInfo(OfficeC2R201386OnWindows86Regkey, Office2013Regkey, Version.VersionC2R2013, isX64Only: false)
         },
         {
             InternalVersion.Version2013,
-            new OutlookVersionInfo("SOFTWARE\\Microsoft\\Office\\15.0", "SOFTWARE\\Microsoft\\Office\\15.0", Version.Version2013, isX64Only: false)
+            new OutlookVersionInfo(Office2013Regkey, Office2013Regkey, Version.Version2013, isX64Only: false)
         },
         {
             InternalVersion.Version2010,
-            new OutlookVersionInfo("SOFTWARE\\Microsoft\\Office\\14.0", "SOFTWARE\\Microsoft\\Office\\14.0", Version.Version2010, isX64Only: false)
+            new OutlookVersionInfo(Office2010Regkey, Office2010Regkey, Version.Version2010, isX64Only: false)
         },
         {
             InternalVersion.Version2007,
-            new OutlookVersionInfo("SOFTWARE\\Microsoft\\Office\\12.0", "SOFTWARE\\Microsoft\\Office\\12.0", Version.Version2007, isX64Only: false)
+            new OutlookVersionInfo(Office2007Regkey, Office2007Regkey, Version.Version2007, isX64Only: false)
         },
         {
             InternalVersion.Version2003,
-            new OutlookVersionInfo("SOFTWARE\\Microsoft\\Office\\11.0", "SOFTWARE\\Microsoft\\Office\\11.0", Version.Version2003, isX64Only: false)
+            new OutlookVersionInfo(Office2003Regkey, Office2003Regkey, Version.Version2003, isX64Only: false)
         },
         {
             InternalVersion.VersionXP,
-            new OutlookVersionInfo("SOFTWARE\\Microsoft\\Office\\10.0", "SOFTWARE\\Microsoft\\Office\\10.0", Version.VersionXP, isX64Only: false)
+            new OutlookVersionInfo(OfficeXPRegkey, OfficeXPRegkey, Version.VersionXP, isX64Only: false)
         },
         {
             InternalVersion.Version2000,
-            new OutlookVersionInfo("SOFTWARE\\Microsoft\\Office\\9.0", "SOFTWARE\\Microsoft\\Office\\9.0", Version.Version2000, isX64Only: false)
+            new OutlookVersionInfo(Office2000Regkey, Office2000Regkey, Version.Version2000, isX64Only: false)
         },
         {
             InternalVersion.Version97,
-            new OutlookVersionInfo("SOFTWARE\\Microsoft\\Office\\8.0", "SOFTWARE\\Microsoft\\Office\\8.0", Version.Version97, isX64Only: false)
+            new OutlookVersionInfo(Office97Regkey, Office97Regkey, Version.Version97, isX64Only: false)
         }
     };
 
@@ -250,9 +250,9 @@ public class OutlookInfo : IOutlookInfo
 
     public virtual bool IsVstoRuntimeInstalled()
     {
-        if (!InternalIsVstoRuntimeInstalled("SOFTWARE\\Microsoft\\VSTO Runtime Setup\\v4"))
+        if (!InternalIsVstoRuntimeInstalled(VstoBuiltInRegkey))
         {
-            return InternalIsVstoRuntimeInstalled("SOFTWARE\\Microsoft\\VSTO Runtime Setup\\v4R");
+            return InternalIsVstoRuntimeInstalled(VstoRuntimeRegkey);
         }
         return true;
     }
@@ -357,7 +357,7 @@ public class OutlookInfo : IOutlookInfo
             // or non-numeric value gives false, and any nonzero integer gives true.
             using (IRegistryManager registryManager = CurrentUser32)
             {
-                if (!int.TryParse(registryManager.ReadString("SOFTWARE\\Microsoft\\Exchange\\Client\\Options", "PickLogonProfile"), out var result))
+                if (!int.TryParse(registryManager.ReadString(ExchangeClientOptionsRegkey, PickLogonProfileValue), out var result))
                 {
                     return false;
                 }
@@ -403,7 +403,7 @@ public class OutlookInfo : IOutlookInfo
                 // Entries that exist only on 64-bit Windows are skipped on a 32-bit OS.
                 if (!value.IsX64Only || Is64BitOperatingSystem)
                 {
-                    if (IsInstalledAndConfigured(value.Version, item.Key, value.LocalMachineRegistry, value.CurrentUserRegistry, "Outlook"))
+                    if (IsInstalledAndConfigured(value.Version, item.Key, value.LocalMachineRegistry, value.CurrentUserRegistry, OutlookSubKey))
                     {
                         s_version = value.Version;
                         s_internalVersion = item.Key;
@@ -429,7 +429,7 @@ public class OutlookInfo : IOutlookInfo
         // Both VSTO keys are read from the 32-bit machine view only.
         using (IRegistryManager localMachine = LocalMachine32)
         {
-            string text = localMachine.ReadString(vstoRegkey, "Version", string.Empty);
+            string text = localMachine.ReadString(vstoRegkey, VstoValue, string.Empty);
             if (string.IsNullOrEmpty(text))
             {
                 return false;
@@ -587,11 +587,11 @@ public class OutlookInfo : IOutlookInfo
         InternalVersion key = ((internalVersion > InternalVersion.Version97 - 1) ? internalVersion : s_internalVersion);
         // The registry's LastProduct value is preferred. Otherwise the file version of Outlook.exe
         // in the install folder is used.
-        string text = OutlookVersionInfos[key].LocalMachineRegistry + "\\Common\\ProductVersion";
-        if (localMachine.ValueExists(text, "LastProduct", throwOnException: false))
+        string text = OutlookVersionInfos[key].LocalMachineRegistry + "\\" + CommonSubKey + "\\" + ProductVersionSubKey;
+        if (localMachine.ValueExists(text, LastProductValue, throwOnException: false))
         {
             // A value that exists but is empty still returns true, with an empty string.
-            buildNumber = localMachine.ReadString(text, "LastProduct", string.Empty);
+            buildNumber = localMachine.ReadString(text, LastProductValue, string.Empty);
             return true;
         }
         string text2 = ((!string.IsNullOrEmpty(s_installationDirectory)) ? Path.Combine(s_installationDirectory, "Outlook.exe") : string.Empty);
@@ -613,28 +613,28 @@ public class OutlookInfo : IOutlookInfo
         case Version.Version2016:
         case Version.VersionC2R2016AndUp:
             // Both 2016 kinds, including builds reported as 2019, share the 16.0 per-user key.
-            text = OutlookVersionInfos[InternalVersion.Version2016AndUp].CurrentUserRegistry + "\\Outlook";
+            text = OutlookVersionInfos[InternalVersion.Version2016AndUp].CurrentUserRegistry + "\\" + OutlookSubKey;
             break;
         case Version.Version2013:
         case Version.VersionC2R2013:
-            text = OutlookVersionInfos[InternalVersion.Version2013].CurrentUserRegistry + "\\Outlook";
+            text = OutlookVersionInfos[InternalVersion.Version2013].CurrentUserRegistry + "\\" + OutlookSubKey;
             break;
         default:
             // Releases before 2013 keep their profiles under the Windows Messaging Subsystem key.
-            text = Path.Combine("SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion\\Windows Messaging Subsystem", "Profiles");
+            text = Path.Combine(OutlookXPTo2010ProfilesPathRegkey, ProfilesRegkey);
             break;
         }
         if (!registryManager.KeyExists(text, throwOnException: false))
         {
             return false;
         }
-        profileName = registryManager.ReadString(text, "DefaultProfile");
+        profileName = registryManager.ReadString(text, DefaultProfileValue);
         // From 2013 on, DefaultProfile may sit in the Outlook key or in its Profiles subkey. The
         // subkey is read only when the first value is null, not when it is empty.
         if (profileName == null && s_version >= Version.Version2013)
         {
-            text = Path.Combine(text, "Profiles");
-            profileName = registryManager.ReadString(text, "DefaultProfile");
+            text = Path.Combine(text, ProfilesRegkey);
+            profileName = registryManager.ReadString(text, DefaultProfileValue);
         }
         return !string.IsNullOrEmpty(profileName);
     }
@@ -643,9 +643,9 @@ public class OutlookInfo : IOutlookInfo
     {
         // Reset so a candidate that fails here leaves no directory from an earlier candidate.
         s_installationDirectory = null;
-        string text = regkeyPath + "\\InstallRoot";
-        string text2 = text + "\\Path";
-        string text3 = localMachine.ReadString(text, "Path");
+        string text = regkeyPath + "\\" + InstallSubKey;
+        string text2 = text + "\\" + PathRegkey;
+        string text3 = localMachine.ReadString(text, PathRegkey);
         // A missing value leads to a false result without a warning. The warning below is only for
         // a recorded path that does not exist.
         bool num = Directory.Exists(text3);
@@ -670,14 +670,14 @@ public class OutlookInfo : IOutlookInfo
             SharedLogging.EnqueueMessage(SharedLogging.Level.Warn, "Outlook " + buildNumber + bitness + " might be installed but is not configured (no key)!\nRegistry: HKCU\\" + regkeyPath, null);
             return false;
         }
-        string text = currentUser.ReadString(regkeyPath, "FirstRunDialog", string.Empty);
+        string text = currentUser.ReadString(regkeyPath, FirstRunRegValue, string.Empty);
         // A missing or empty FirstRunDialog counts as configured. Otherwise only "False", in any
         // letter case, passes.
         if (string.IsNullOrEmpty(text))
         {
             return true;
         }
-        if (string.Equals(text, "False", StringComparison.InvariantCultureIgnoreCase))
+        if (string.Equals(text, FirstRunFalseValue, StringComparison.InvariantCultureIgnoreCase))
         {
             return true;
         }
@@ -687,16 +687,16 @@ public class OutlookInfo : IOutlookInfo
 
     private static bool InstalledButHasAtLeastOneProfile(string buildNumber, IRegistryManager currentUser, string regkeyPath, string bitness, Version version)
     {
-        string text = Path.Combine(regkeyPath, "Profiles");
+        string text = Path.Combine(regkeyPath, ProfilesRegkey);
         // The fallback applies only to 2010 and older (enum values up to 140, so 97 through 2010).
         if (!currentUser.KeyExists(text, throwOnException: false) && version <= Version.Version2010)
         {
-            if (!currentUser.KeyExists("SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion\\Windows Messaging Subsystem", throwOnException: false))
+            if (!currentUser.KeyExists(OutlookXPTo2010ProfilesPathRegkey, throwOnException: false))
             {
                 SharedLogging.EnqueueMessage(SharedLogging.Level.Warn, "Outlook " + buildNumber + bitness + " is installed and configured but has no profile nor old profile!\nRegistry: HKCU\\" + regkeyPath, null);
                 return false;
             }
-            text = Path.Combine("SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion\\Windows Messaging Subsystem", "Profiles");
+            text = Path.Combine(OutlookXPTo2010ProfilesPathRegkey, ProfilesRegkey);
         }
         // Configured means at least one profile subkey exists.
         if (currentUser.GetSubKeyNames(text, throwOnException: false).Length != 0)
