@@ -233,13 +233,13 @@ public class OutlookInfo : IOutlookInfo
         get
         {
             InitializeOutlookVersionIfUninitialized();
-            string text = ((int)s_version).ToString();
+            string versionText = ((int)s_version).ToString();
             // Zero has no digit to split off, so "0" is returned as is, also when nothing was found.
             if (s_version <= Version.VersionUnknown)
             {
                 return "0";
             }
-            return text.Insert(text.Length - 1, ".");
+            return versionText.Insert(versionText.Length - 1, ".");
         }
     }
 
@@ -283,9 +283,9 @@ public class OutlookInfo : IOutlookInfo
                 }
             }
         }
-        using (IRegistryManager registryManager2 = CurrentUser32)
+        using (IRegistryManager registryManager = CurrentUser32)
         {
-            if (GetDefaultProfileName(registryManager2, out profileName))
+            if (GetDefaultProfileName(registryManager, out profileName))
             {
                 return profileName;
             }
@@ -297,23 +297,20 @@ public class OutlookInfo : IOutlookInfo
     {
         SharedLogging.Clear();
         InitializeOutlookVersionIfUninitialized();
-        string productVersion2;
         if (Is64BitOperatingSystem)
         {
             using (IRegistryManager registryManager = LocalMachine64)
             {
-                if (GetProductVersionString(registryManager, out productVersion2))
+                if (GetProductVersionString(registryManager, out productVersion))
                 {
-                    productVersion = productVersion2;
                     return true;
                 }
             }
         }
-        using (IRegistryManager registryManager2 = LocalMachine32)
+        using (IRegistryManager registryManager = LocalMachine32)
         {
-            if (GetProductVersionString(registryManager2, out productVersion2))
+            if (GetProductVersionString(registryManager, out productVersion))
             {
-                productVersion = productVersion2;
                 return true;
             }
         }
@@ -325,23 +322,20 @@ public class OutlookInfo : IOutlookInfo
     {
         SharedLogging.Clear();
         InitializeOutlookVersionIfUninitialized();
-        string buildNumber;
         if (Is64BitOperatingSystem)
         {
             using (IRegistryManager localMachine = LocalMachine64)
             {
-                if (GetProductBuildNumber(localMachine, out buildNumber))
+                if (GetProductBuildNumber(localMachine, out outlookBuildNumber))
                 {
-                    outlookBuildNumber = buildNumber;
                     return true;
                 }
             }
         }
-        using (IRegistryManager localMachine2 = LocalMachine32)
+        using (IRegistryManager localMachine = LocalMachine32)
         {
-            if (GetProductBuildNumber(localMachine2, out buildNumber))
+            if (GetProductBuildNumber(localMachine, out outlookBuildNumber))
             {
-                outlookBuildNumber = buildNumber;
                 return true;
             }
         }
@@ -399,13 +393,13 @@ public class OutlookInfo : IOutlookInfo
             // Newest and click-to-run entries come first, and the first match wins.
             foreach (KeyValuePair<InternalVersion, OutlookVersionInfo> item in Enumerable.Reverse(OutlookVersionInfos))
             {
-                OutlookVersionInfo value = item.Value;
+                OutlookVersionInfo versionInfo = item.Value;
                 // Entries that exist only on 64-bit Windows are skipped on a 32-bit OS.
-                if (!value.IsX64Only || Is64BitOperatingSystem)
+                if (!versionInfo.IsX64Only || Is64BitOperatingSystem)
                 {
-                    if (IsInstalledAndConfigured(value.Version, item.Key, value.LocalMachineRegistry, value.CurrentUserRegistry, OutlookSubKey))
+                    if (IsInstalledAndConfigured(versionInfo.Version, item.Key, versionInfo.LocalMachineRegistry, versionInfo.CurrentUserRegistry, OutlookSubKey))
                     {
-                        s_version = value.Version;
+                        s_version = versionInfo.Version;
                         s_internalVersion = item.Key;
                         break;
                     }
@@ -414,12 +408,12 @@ public class OutlookInfo : IOutlookInfo
             // Moving from -2 to -1 marks the search as done, so it is not repeated.
             if (s_version == Version.VersionUnknown - 2)
             {
-                SharedLogging.EnqueueMessage(SharedLogging.Level.Info, "No configured Outlook installation has been found!", null);
+                SharedLogging.EnqueueMessage(SharedLogging.Level.Info, "No configured Outlook installation has been found!");
                 s_version = Version.VersionUnknown - 1;
             }
             else if (s_version != Version.VersionUnknown)
             {
-                SharedLogging.EnqueueMessage(SharedLogging.Level.Info, "Outlook installation path: " + s_installationDirectory, null);
+                SharedLogging.EnqueueMessage(SharedLogging.Level.Info, "Outlook installation path: " + s_installationDirectory);
             }
         }
     }
@@ -429,8 +423,8 @@ public class OutlookInfo : IOutlookInfo
         // Both VSTO keys are read from the 32-bit machine view only.
         using (IRegistryManager localMachine = LocalMachine32)
         {
-            string text = localMachine.ReadString(vstoRegkey, VstoValue, string.Empty);
-            if (string.IsNullOrEmpty(text))
+            string versionText = localMachine.ReadString(vstoRegkey, VstoValue, string.Empty);
+            if (string.IsNullOrEmpty(versionText))
             {
                 return false;
             }
@@ -438,7 +432,7 @@ public class OutlookInfo : IOutlookInfo
             {
                 // A value that does not parse counts as not installed. For example, "10.0.30319"
                 // passes and "9.0.21022" does not.
-                return new global::System.Version(text) >= MinVstoVersion;
+                return new global::System.Version(versionText) >= MinVstoVersion;
             }
             catch (Exception)
             {
@@ -449,8 +443,8 @@ public class OutlookInfo : IOutlookInfo
 
     private static bool IsInstalledAndConfigured(Version version, InternalVersion internalVersion, string localMachineRegkeyPath, string currentUserRegkeyPath, string outlookSubKey)
     {
-        string localMachineRegkeyPath2 = localMachineRegkeyPath + "\\" + outlookSubKey;
-        string currentUserRegkeyPath2 = currentUserRegkeyPath + "\\" + outlookSubKey;
+        string localMachineOutlookKeyPath = localMachineRegkeyPath + "\\" + outlookSubKey;
+        string currentUserOutlookKeyPath = currentUserRegkeyPath + "\\" + outlookSubKey;
         // The 64-bit view is tried first, and s_is64Bits records the view that matched.
         if (Is64BitOperatingSystem)
         {
@@ -458,7 +452,7 @@ public class OutlookInfo : IOutlookInfo
             {
                 using (IRegistryManager currentUser = CurrentUser64)
                 {
-                    if (IsInstalledAndConfigured(version, internalVersion, localMachineRegkeyPath2, currentUserRegkeyPath2, localMachine, currentUser, "x64"))
+                    if (IsInstalledAndConfigured(version, internalVersion, localMachineOutlookKeyPath, currentUserOutlookKeyPath, localMachine, currentUser, "x64"))
                     {
                         s_is64Bits = true;
                         return true;
@@ -466,11 +460,11 @@ public class OutlookInfo : IOutlookInfo
                 }
             }
         }
-        using (IRegistryManager localMachine2 = LocalMachine32)
+        using (IRegistryManager localMachine = LocalMachine32)
         {
-            using (IRegistryManager currentUser2 = CurrentUser32)
+            using (IRegistryManager currentUser = CurrentUser32)
             {
-                if (IsInstalledAndConfigured(version, internalVersion, localMachineRegkeyPath2, currentUserRegkeyPath2, localMachine2, currentUser2, "x86"))
+                if (IsInstalledAndConfigured(version, internalVersion, localMachineOutlookKeyPath, currentUserOutlookKeyPath, localMachine, currentUser, "x86"))
                 {
                     s_is64Bits = false;
                     return true;
@@ -482,29 +476,29 @@ public class OutlookInfo : IOutlookInfo
 
     private static bool IsInstalledAndConfigured(Version version, InternalVersion internalVersion, string localMachineRegkeyPath, string currentUserRegkeyPath, IRegistryManager localMachine, IRegistryManager currentUser, string bitness)
     {
-        string text;
+        string buildNumber;
         // The candidate's own version and key are passed, because the cached fields are not set
         // yet. The trailing space makes logs read "Outlook 16.0.x x64", or "Outlook x64" when no
         // build is found.
-        if (GetProductBuildNumber(localMachine, out text, version, internalVersion))
+        if (GetProductBuildNumber(localMachine, out buildNumber, version, internalVersion))
         {
-            text += " ";
+            buildNumber += " ";
         }
         // Checks run in order: installed under HKLM, then configured under HKCU, then has a
         // profile. IsInstalled also sets s_installationDirectory as a side effect.
-        if (!IsInstalled(text, localMachine, localMachineRegkeyPath, bitness))
+        if (!IsInstalled(buildNumber, localMachine, localMachineRegkeyPath, bitness))
         {
             return false;
         }
-        if (!MightBeInstalledButIsConfigured(text, currentUser, currentUserRegkeyPath, bitness))
+        if (!MightBeInstalledButIsConfigured(buildNumber, currentUser, currentUserRegkeyPath, bitness))
         {
             return false;
         }
-        if (!InstalledButHasAtLeastOneProfile(text, currentUser, currentUserRegkeyPath, bitness, version))
+        if (!InstalledButHasAtLeastOneProfile(buildNumber, currentUser, currentUserRegkeyPath, bitness, version))
         {
             return false;
         }
-        SharedLogging.EnqueueMessage(SharedLogging.Level.Info, "Outlook " + text + bitness + " is installed (\"HKLM\\" + localMachineRegkeyPath + "\") and configured (\"HKCU\\" + currentUserRegkeyPath + "\").", null);
+        SharedLogging.EnqueueMessage(SharedLogging.Level.Info, "Outlook " + buildNumber + bitness + " is installed (\"HKLM\\" + localMachineRegkeyPath + "\") and configured (\"HKCU\\" + currentUserRegkeyPath + "\").");
         return true;
     }
 
@@ -577,64 +571,64 @@ public class OutlookInfo : IOutlookInfo
     private static bool GetProductBuildNumber(IRegistryManager localMachine, out string buildNumber, Version version = Version.VersionUnknown - 2, InternalVersion internalVersion = InternalVersion.Version97 - 1)
     {
         // The sentinel defaults mean "use the cached detection result".
-        Version version2 = ((version > Version.VersionUnknown - 2) ? version : s_version);
+        Version searchedVersion = version > Version.VersionUnknown - 2 ? version : s_version;
         // The not-searched, nothing-found and unknown states all yield no build number.
-        if (version2 == Version.VersionUnknown - 2 || version2 == Version.VersionUnknown - 1 || version2 == Version.VersionUnknown)
+        if (searchedVersion == Version.VersionUnknown - 2 || searchedVersion == Version.VersionUnknown - 1 || searchedVersion == Version.VersionUnknown)
         {
             buildNumber = string.Empty;
             return false;
         }
-        InternalVersion key = ((internalVersion > InternalVersion.Version97 - 1) ? internalVersion : s_internalVersion);
+        InternalVersion searchedInternalVersion = internalVersion > InternalVersion.Version97 - 1 ? internalVersion : s_internalVersion;
         // The registry's LastProduct value is preferred. Otherwise the file version of Outlook.exe
         // in the install folder is used.
-        string text = OutlookVersionInfos[key].LocalMachineRegistry + "\\" + CommonSubKey + "\\" + ProductVersionSubKey;
-        if (localMachine.ValueExists(text, LastProductValue, throwOnException: false))
+        string productVersionKeyPath = OutlookVersionInfos[searchedInternalVersion].LocalMachineRegistry + "\\" + CommonSubKey + "\\" + ProductVersionSubKey;
+        if (localMachine.ValueExists(productVersionKeyPath, LastProductValue, throwOnException: false))
         {
             // A value that exists but is empty still returns true, with an empty string.
-            buildNumber = localMachine.ReadString(text, LastProductValue, string.Empty);
+            buildNumber = localMachine.ReadString(productVersionKeyPath, LastProductValue, string.Empty);
             return true;
         }
-        string text2 = ((!string.IsNullOrEmpty(s_installationDirectory)) ? Path.Combine(s_installationDirectory, "Outlook.exe") : string.Empty);
-        if (string.IsNullOrEmpty(text2) || !File.Exists(text2))
+        string outlookExePath = !string.IsNullOrEmpty(s_installationDirectory) ? Path.Combine(s_installationDirectory, "Outlook.exe") : string.Empty;
+        if (string.IsNullOrEmpty(outlookExePath) || !File.Exists(outlookExePath))
         {
             buildNumber = string.Empty;
             return false;
         }
-        buildNumber = FileVersionInfo.GetVersionInfo(text2).FileVersionText();
+        buildNumber = FileVersionInfo.GetVersionInfo(outlookExePath).FileVersionText();
         return true;
     }
 
     private bool GetDefaultProfileName(IRegistryManager registryManager, out string profileName)
     {
         profileName = null;
-        string text;
+        string profileKeyPath;
         switch (s_version)
         {
         case Version.Version2016:
         case Version.VersionC2R2016AndUp:
             // Both 2016 kinds, including builds reported as 2019, share the 16.0 per-user key.
-            text = OutlookVersionInfos[InternalVersion.Version2016AndUp].CurrentUserRegistry + "\\" + OutlookSubKey;
+            profileKeyPath = OutlookVersionInfos[InternalVersion.Version2016AndUp].CurrentUserRegistry + "\\" + OutlookSubKey;
             break;
         case Version.Version2013:
         case Version.VersionC2R2013:
-            text = OutlookVersionInfos[InternalVersion.Version2013].CurrentUserRegistry + "\\" + OutlookSubKey;
+            profileKeyPath = OutlookVersionInfos[InternalVersion.Version2013].CurrentUserRegistry + "\\" + OutlookSubKey;
             break;
         default:
             // Releases before 2013 keep their profiles under the Windows Messaging Subsystem key.
-            text = Path.Combine(OutlookXPTo2010ProfilesPathRegkey, ProfilesRegkey);
+            profileKeyPath = Path.Combine(OutlookXPTo2010ProfilesPathRegkey, ProfilesRegkey);
             break;
         }
-        if (!registryManager.KeyExists(text, throwOnException: false))
+        if (!registryManager.KeyExists(profileKeyPath, throwOnException: false))
         {
             return false;
         }
-        profileName = registryManager.ReadString(text, DefaultProfileValue);
+        profileName = registryManager.ReadString(profileKeyPath, DefaultProfileValue);
         // From 2013 on, DefaultProfile may sit in the Outlook key or in its Profiles subkey. The
         // subkey is read only when the first value is null, not when it is empty.
         if (profileName == null && s_version >= Version.Version2013)
         {
-            text = Path.Combine(text, ProfilesRegkey);
-            profileName = registryManager.ReadString(text, DefaultProfileValue);
+            profileKeyPath = Path.Combine(profileKeyPath, ProfilesRegkey);
+            profileName = registryManager.ReadString(profileKeyPath, DefaultProfileValue);
         }
         return !string.IsNullOrEmpty(profileName);
     }
@@ -643,22 +637,22 @@ public class OutlookInfo : IOutlookInfo
     {
         // Reset so a candidate that fails here leaves no directory from an earlier candidate.
         s_installationDirectory = null;
-        string text = regkeyPath + "\\" + InstallSubKey;
-        string text2 = text + "\\" + PathRegkey;
-        string text3 = localMachine.ReadString(text, PathRegkey);
+        string installRootKeyPath = regkeyPath + "\\" + InstallSubKey;
+        string pathValueLocation = installRootKeyPath + "\\" + PathRegkey;
+        string installationDirectory = localMachine.ReadString(installRootKeyPath, PathRegkey);
         // A missing value leads to a false result without a warning. The warning below is only for
         // a recorded path that does not exist.
-        bool num = Directory.Exists(text3);
+        bool directoryExists = Directory.Exists(installationDirectory);
         RegistryView registryView = localMachine.RegistryView;
-        if (num)
+        if (directoryExists)
         {
-            s_installationDirectory = text3;
-            SharedLogging.EnqueueMessage(SharedLogging.Level.Info, string.Format("Outlook {0}{1} installation path found\nPath: {2}\n{3}: {4}", buildNumber, bitness, text3, registryView, text2), null);
+            s_installationDirectory = installationDirectory;
+            SharedLogging.EnqueueMessage(SharedLogging.Level.Info, string.Format("Outlook {0}{1} installation path found\nPath: {2}\n{3}: {4}", buildNumber, bitness, installationDirectory, registryView, pathValueLocation));
             return true;
         }
-        if (text3 != null)
+        if (installationDirectory != null)
         {
-            SharedLogging.EnqueueMessage(SharedLogging.Level.Warn, string.Format("Outlook {0}{1} installation path does not exist!\nPath: {2}\n{3}: {4}", buildNumber, bitness, text3, registryView, text2), null);
+            SharedLogging.EnqueueMessage(SharedLogging.Level.Warn, string.Format("Outlook {0}{1} installation path does not exist!\nPath: {2}\n{3}: {4}", buildNumber, bitness, installationDirectory, registryView, pathValueLocation));
         }
         return false;
     }
@@ -667,43 +661,43 @@ public class OutlookInfo : IOutlookInfo
     {
         if (!currentUser.KeyExists(regkeyPath, throwOnException: false))
         {
-            SharedLogging.EnqueueMessage(SharedLogging.Level.Warn, "Outlook " + buildNumber + bitness + " might be installed but is not configured (no key)!\nRegistry: HKCU\\" + regkeyPath, null);
+            SharedLogging.EnqueueMessage(SharedLogging.Level.Warn, "Outlook " + buildNumber + bitness + " might be installed but is not configured (no key)!\nRegistry: HKCU\\" + regkeyPath);
             return false;
         }
-        string text = currentUser.ReadString(regkeyPath, FirstRunRegValue, string.Empty);
+        string firstRunDialog = currentUser.ReadString(regkeyPath, FirstRunRegValue, string.Empty);
         // A missing or empty FirstRunDialog counts as configured. Otherwise only "False", in any
         // letter case, passes.
-        if (string.IsNullOrEmpty(text))
+        if (string.IsNullOrEmpty(firstRunDialog))
         {
             return true;
         }
-        if (string.Equals(text, FirstRunFalseValue, StringComparison.InvariantCultureIgnoreCase))
+        if (string.Equals(firstRunDialog, FirstRunFalseValue, StringComparison.InvariantCultureIgnoreCase))
         {
             return true;
         }
-        SharedLogging.EnqueueMessage(SharedLogging.Level.Warn, "Outlook " + buildNumber + bitness + " might be installed but is not configured (FirstRunDialog != False)!\nRegistry: HKCU\\" + regkeyPath, null);
+        SharedLogging.EnqueueMessage(SharedLogging.Level.Warn, "Outlook " + buildNumber + bitness + " might be installed but is not configured (FirstRunDialog != False)!\nRegistry: HKCU\\" + regkeyPath);
         return false;
     }
 
     private static bool InstalledButHasAtLeastOneProfile(string buildNumber, IRegistryManager currentUser, string regkeyPath, string bitness, Version version)
     {
-        string text = Path.Combine(regkeyPath, ProfilesRegkey);
+        string profilesKeyPath = Path.Combine(regkeyPath, ProfilesRegkey);
         // The fallback applies only to 2010 and older (enum values up to 140, so 97 through 2010).
-        if (!currentUser.KeyExists(text, throwOnException: false) && version <= Version.Version2010)
+        if (!currentUser.KeyExists(profilesKeyPath, throwOnException: false) && version <= Version.Version2010)
         {
             if (!currentUser.KeyExists(OutlookXPTo2010ProfilesPathRegkey, throwOnException: false))
             {
-                SharedLogging.EnqueueMessage(SharedLogging.Level.Warn, "Outlook " + buildNumber + bitness + " is installed and configured but has no profile nor old profile!\nRegistry: HKCU\\" + regkeyPath, null);
+                SharedLogging.EnqueueMessage(SharedLogging.Level.Warn, "Outlook " + buildNumber + bitness + " is installed and configured but has no profile nor old profile!\nRegistry: HKCU\\" + regkeyPath);
                 return false;
             }
-            text = Path.Combine(OutlookXPTo2010ProfilesPathRegkey, ProfilesRegkey);
+            profilesKeyPath = Path.Combine(OutlookXPTo2010ProfilesPathRegkey, ProfilesRegkey);
         }
         // Configured means at least one profile subkey exists.
-        if (currentUser.GetSubKeyNames(text, throwOnException: false).Length != 0)
+        if (currentUser.GetSubKeyNames(profilesKeyPath, throwOnException: false).Length != 0)
         {
             return true;
         }
-        SharedLogging.EnqueueMessage(SharedLogging.Level.Warn, "Outlook " + buildNumber + bitness + " is installed and configured but has no profile!\nRegistry: HKCU\\" + regkeyPath, null);
+        SharedLogging.EnqueueMessage(SharedLogging.Level.Warn, "Outlook " + buildNumber + bitness + " is installed and configured but has no profile!\nRegistry: HKCU\\" + regkeyPath);
         return false;
     }
 }
