@@ -57,7 +57,7 @@ namespace Priritia.Common.SharedLibrary.SystemInfo
         }
 
         // Launch the retry mechanism.
-        s_retryDate = DateTime.Now.AddSeconds(30);
+        s_retryDate = DateTime.Now.AddSeconds(SystemInfoConst.RetryDelayInSeconds);
 
         // Save the installed state.
         s_isInstalled = isInstalled;
@@ -98,7 +98,7 @@ namespace Priritia.Common.SharedLibrary.SystemInfo
         }
 
         // Launch the retry mechanism.
-        s_retryDate = DateTime.Now.AddSeconds(30);
+        s_retryDate = DateTime.Now.AddSeconds(SystemInfoConst.RetryDelayInSeconds);
 
         // Save the installed state.
         s_isInstalled = isInstalled;

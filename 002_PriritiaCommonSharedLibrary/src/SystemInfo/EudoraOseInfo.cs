@@ -58,7 +58,7 @@ namespace Priritia.Common.SharedLibrary.SystemInfo
         }
 
         // Launch the retry mechanism.
-        s_retryDate = DateTime.Now.AddSeconds(30);
+        s_retryDate = DateTime.Now.AddSeconds(SystemInfoConst.RetryDelayInSeconds);
 
         // Save the installed state.
         s_isInstalled = isInstalled;
@@ -96,7 +96,7 @@ namespace Priritia.Common.SharedLibrary.SystemInfo
         }
 
         // Launch the retry mechanism.
-        s_retryDate = DateTime.Now.AddSeconds(30);
+        s_retryDate = DateTime.Now.AddSeconds(SystemInfoConst.RetryDelayInSeconds);
 
         // Save the installed state.
         s_isInstalled = isInstalled;

@@ -26,14 +26,14 @@ public class FirefoxInfo : MozillaInfo
         }
         // 64-bit views are tried first, then 32-bit, each checking the user hive before the
         // machine hive.
-        bool flag = Is64Installed();
-        if (!flag)
+        bool isInstalled = Is64Installed();
+        if (!isInstalled)
         {
-            flag = Is32Installed();
+            isInstalled = Is32Installed();
         }
-        s_retryDate = DateTime.Now.AddSeconds(30.0);
-        s_isInstalled = flag;
-        if (!flag)
+        s_retryDate = DateTime.Now.AddSeconds(SystemInfoConst.RetryDelayInSeconds);
+        s_isInstalled = isInstalled;
+        if (!isInstalled)
         {
             return null;
         }
@@ -46,14 +46,14 @@ public class FirefoxInfo : MozillaInfo
         {
             return s_isInstalled;
         }
-        bool flag = Is64Installed();
-        if (!flag)
+        bool isInstalled = Is64Installed();
+        if (!isInstalled)
         {
-            flag = Is32Installed();
+            isInstalled = Is32Installed();
         }
-        s_retryDate = DateTime.Now.AddSeconds(30.0);
-        s_isInstalled = flag;
-        return flag;
+        s_retryDate = DateTime.Now.AddSeconds(SystemInfoConst.RetryDelayInSeconds);
+        s_isInstalled = isInstalled;
+        return isInstalled;
     }
 
     public static bool Is64Installed()
@@ -64,21 +64,21 @@ public class FirefoxInfo : MozillaInfo
         }
         // This writes s_version directly, even when called on its own, but leaves the cache timer
         // unchanged.
-        bool flag = MozillaInfo.GetVersion(RegistryManager.BaseKeys.CurrentUser64, "Mozilla Firefox", out s_version);
-        if (!flag)
+        bool isInstalled = GetVersion(RegistryManager.BaseKeys.CurrentUser64, FirefoxKey, out s_version);
+        if (!isInstalled)
         {
-            flag = MozillaInfo.GetVersion(RegistryManager.BaseKeys.LocalMachine64, "Mozilla Firefox", out s_version);
+            isInstalled = GetVersion(RegistryManager.BaseKeys.LocalMachine64, FirefoxKey, out s_version);
         }
-        return flag;
+        return isInstalled;
     }
 
     public static bool Is32Installed()
     {
-        bool flag = MozillaInfo.GetVersion(RegistryManager.BaseKeys.CurrentUser32, "Mozilla Firefox", out s_version);
-        if (!flag)
+        bool isInstalled = GetVersion(RegistryManager.BaseKeys.CurrentUser32, FirefoxKey, out s_version);
+        if (!isInstalled)
         {
-            flag = MozillaInfo.GetVersion(RegistryManager.BaseKeys.LocalMachine32, "Mozilla Firefox", out s_version);
+            isInstalled = GetVersion(RegistryManager.BaseKeys.LocalMachine32, FirefoxKey, out s_version);
         }
-        return flag;
+        return isInstalled;
     }
 }

@@ -36,15 +36,15 @@ namespace Priritia.Common.SharedLibrary.SystemInfo
             {
                 // Probe order: 64-bit current user, 64-bit local machine, 32-bit current user,
                 // 32-bit local machine. The first hit wins.
-                var is64Installed = Is64Installed();
-                if (!is64Installed)
+                var isInstalled = Is64Installed();
+                if (!isInstalled)
                 {
-                    is64Installed = Is32Installed();
+                    isInstalled = Is32Installed();
                 }
                 
-                s_retryDate = DateTime.Now.AddSeconds(30);
-                s_isInstalled = is64Installed;
-                if (!is64Installed)
+                s_retryDate = DateTime.Now.AddSeconds(SystemInfoConst.RetryDelayInSeconds);
+                s_isInstalled = isInstalled;
+                if (!isInstalled)
                 {
                     return null;
                 }
@@ -59,14 +59,14 @@ namespace Priritia.Common.SharedLibrary.SystemInfo
         {
             if (DateTime.Now > s_retryDate)
             {
-                var is64Installed = Is64Installed();
-                if (!is64Installed)
+                var isInstalled = Is64Installed();
+                if (!isInstalled)
                 {
-                    is64Installed = Is32Installed();
+                    isInstalled = Is32Installed();
                 }
 
-                s_retryDate = DateTime.Now.AddSeconds(30);
-                s_isInstalled = is64Installed;
+                s_retryDate = DateTime.Now.AddSeconds(SystemInfoConst.RetryDelayInSeconds);
+                s_isInstalled = isInstalled;
             }
 
             return s_isInstalled;

@@ -1,7 +1,7 @@
 namespace Priritia.Common.SharedLibrary.SystemInfo
 {
     /// <summary>
-    /// Shared by ChromeInfo and ThunderbirdInfo. Each keeps its own retry date, so each probes the
+    /// Shared by the program info classes. Each keeps its own retry date, so each probes the
     /// registry at most once per 30 seconds.
     /// </summary>
     public class SystemInfoConst
