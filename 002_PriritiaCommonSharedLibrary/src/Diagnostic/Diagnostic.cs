@@ -28,11 +28,10 @@ namespace Priritia.Common.SharedLibrary.Diagnostic
         {
             try
             {
-                // Returns null when no caller is found, and mb.Name then throws the
+                // Returns null when no caller is found, and mb.DeclaringType then throws the
                 // NullReferenceException handled below.
                 var mb = GetCaller(boundaryClassType);
-                var names = mb.Name;
-                return (mb.DeclaringType?.Name ?? "_UnknownClass_") + "." + names;
+                return (mb.DeclaringType?.Name ?? "_UnknownClass_") + "." + mb.Name;
             }
             catch (NullReferenceException)
             {
@@ -74,10 +73,10 @@ namespace Priritia.Common.SharedLibrary.Diagnostic
                     var frame = stackTrace.GetFrame(i);
                     if (frame != null)
                     {
-                        var ns = frame.GetMethod().DeclaringType?.Namespace;
-                        var n = frame.GetMethod().DeclaringType?.Name;
+                        var frameNamespace = frame.GetMethod().DeclaringType?.Namespace;
+                        var frameName = frame.GetMethod().DeclaringType?.Name;
 
-                        if (nameSpace == ns && name == n)
+                        if (nameSpace == frameNamespace && name == frameName)
                         {
                             isExactSearch = true;
                         }

@@ -52,8 +52,7 @@ namespace Priritia.Common.SharedLibrary.Logging
                 var logs = new List<ISharedLog>();
                 while (m_sharedLogs.Any())
                 {
-                    var log = m_sharedLogs.Dequeue();
-                    logs.Add(log);
+                    logs.Add(m_sharedLogs.Dequeue());
                 }
                 return logs;
             }
@@ -66,8 +65,7 @@ namespace Priritia.Common.SharedLibrary.Logging
         {
             lock (Lock)
             {
-                var log = new SharedLog { LogLevel = level, Message = message, Exception = exception };
-                m_sharedLogs.Enqueue(log);
+                m_sharedLogs.Enqueue(new SharedLog { LogLevel = level, Message = message, Exception = exception });
             }
         }
 

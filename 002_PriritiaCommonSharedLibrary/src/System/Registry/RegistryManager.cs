@@ -673,7 +673,7 @@ namespace Priritia.Common.SharedLibrary.System.Registry
 
                 using (var registryKey = BaseRegistryKey.OpenSubKey(keyPath))
                 {
-                    return registryKey!=null?registryKey.GetValue(valueName):null;
+                    return registryKey?.GetValue(valueName);
                 }
             }
             catch (Exception e)
@@ -697,7 +697,7 @@ namespace Priritia.Common.SharedLibrary.System.Registry
 
                 using (var registryKey = BaseRegistryKey.OpenSubKey(keyPath))
                 {
-                    return registryKey!=null?registryKey.GetValue(valueName):null;
+                    return registryKey?.GetValue(valueName);
                 }
             }
             catch (Exception)
