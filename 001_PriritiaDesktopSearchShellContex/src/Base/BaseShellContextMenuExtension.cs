@@ -207,7 +207,7 @@ namespace Priritia.DesktopSearch.ShellContextMenu.Base
             var selectedItems = new List<IBaseSelectedItem>();
 
             // Specific menu for a file or a folder selection
-            var hasAnyFailure = false;
+            var hasAnyFile = false;
             var hasAnyDirectory = false;
 
             foreach (var path in SelectedItemPaths)
@@ -226,15 +226,14 @@ namespace Priritia.DesktopSearch.ShellContextMenu.Base
                     else
                     {
                         // File
-                        hasAnyFailure = true;
-                        // Files set hasAnyFailure, which later selects MenuExtensionType.File.
+                        hasAnyFile = true;
                         selectedItems.Add(new BaseSelectedItem(MenuExtensionType.File, path));
                     }
                 }
                 catch (FileNotFoundException)
                 {
                     // File
-                    hasAnyFailure = true;
+                    hasAnyFile = true;
                     // A missing file path is still listed as a file.
                     selectedItems.Add(new BaseSelectedItem(MenuExtensionType.File, path));
                 }
@@ -248,13 +247,13 @@ namespace Priritia.DesktopSearch.ShellContextMenu.Base
                 catch (Exception)
                 {
                     // Ignore any problem
-                    hasAnyFailure = true;
+                    hasAnyFile = true;
                     // Any other error sets both flags, so the check below ends the loop with None.
                     hasAnyDirectory = true;
                 }
 
                 // Stops at the first mix; later paths are not examined.
-                if (hasAnyFailure && hasAnyDirectory)
+                if (hasAnyFile && hasAnyDirectory)
                 {
                     menuExtensionType = MenuExtensionType.None;
                     selectedItems.Clear();
@@ -263,7 +262,7 @@ namespace Priritia.DesktopSearch.ShellContextMenu.Base
             }
 
             // An empty selection ends here as Directory with no items.
-            menuExtensionType = hasAnyFailure ? MenuExtensionType.File : MenuExtensionType.Directory;
+            menuExtensionType = hasAnyFile ? MenuExtensionType.File : MenuExtensionType.Directory;
             return selectedItems;
         }
 

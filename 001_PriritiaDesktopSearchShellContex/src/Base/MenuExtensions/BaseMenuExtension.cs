@@ -27,7 +27,7 @@ namespace Priritia.DesktopSearch.ShellContextMenu.Base.MenuExtensions
         /// <summary>
         /// Example: C:\A and C:\B join to "C:\A|C:\B".
         /// </summary>
-        internal string AggregatedSelectedItemPaths => string.Join($"{'|'}", TransformSelectedItemPaths);
+        internal string AggregatedSelectedItemPaths => string.Join("|", TransformSelectedItemPaths);
 
         internal void PostCommandToCdsProcess(string command, string argument)
         {

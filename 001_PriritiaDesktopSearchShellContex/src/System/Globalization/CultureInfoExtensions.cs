@@ -9,8 +9,7 @@ namespace Priritia.DesktopSearch.ShellContextMenu.System.Globalization {
         /// languages fall back to "en".
         /// </summary>
         public static void ChangeCurrentCulture(this global::System.Globalization.CultureInfo newCulture) {
-            var actualCi = GetActualCultureIfSupportedOrDefault(newCulture);
-            global::System.Threading.Thread.CurrentThread.CurrentUICulture = actualCi;
+            global::System.Threading.Thread.CurrentThread.CurrentUICulture = GetActualCultureIfSupportedOrDefault(newCulture);
         }
 
         private static global::System.Globalization.CultureInfo GetActualCultureIfSupportedOrDefault(global::System.Globalization.CultureInfo ci) {
