@@ -7,7 +7,7 @@ using Xunit;
 namespace Priritia.DesktopSearch.ShellContextMenu.Tests
 {
     /// <summary>
-    /// The rules the menu jobs rest on: which paths an entry sends, its wording, and when the
+    /// The rules the menu commands rest on: which paths an entry sends, its wording, and when the
     /// common menus on the root folder replace the specific ones.
     /// </summary>
     public class MenuRuleTests : IClassFixture<ExplorerFixture>

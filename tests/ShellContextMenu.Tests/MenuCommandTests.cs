@@ -6,14 +6,14 @@ using Xunit;
 namespace Priritia.DesktopSearch.ShellContextMenu.Tests
 {
     /// <summary>
-    /// One test a job: Explorer's selection, the extension's menu, a click, and the command line the
-    /// desktop search program receives.
+    /// One test a menu command: Explorer's selection, the extension's menu, a click, and the
+    /// command line the desktop search program receives.
     /// </summary>
-    public class MenuJobTests : IClassFixture<ExplorerFixture>
+    public class MenuCommandTests : IClassFixture<ExplorerFixture>
     {
         private readonly ExplorerFixture m_explorer;
 
-        public MenuJobTests(ExplorerFixture explorer)
+        public MenuCommandTests(ExplorerFixture explorer)
         {
             m_explorer = explorer;
         }
