@@ -21,7 +21,7 @@ namespace Priritia.Common.SharedLibrary.SystemInfo
     /// <summary>
     /// PathToExe entry
     /// </summary>
-    private const string MozillaPathToExeRegKey = "PathToExe";
+    private const string MozillaPathToExeValue = "PathToExe";
 
     /// <summary>
     /// CurrentVersion entry
@@ -61,7 +61,7 @@ namespace Priritia.Common.SharedLibrary.SystemInfo
         }
 
         // Get the PathToExe.
-        registryContent = manager.ReadString(MozillaLmKey + "\\" + appKey + "\\" + version + "\\Main", MozillaPathToExeRegKey, null);
+        registryContent = manager.ReadString(MozillaLmKey + "\\" + appKey + "\\" + version + "\\Main", MozillaPathToExeValue, null);
 
         // Make sure the registry content is not null and that the file exists.
         if (string.IsNullOrEmpty(registryContent) || !File.Exists(registryContent))

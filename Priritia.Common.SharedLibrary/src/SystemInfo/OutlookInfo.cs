@@ -113,7 +113,7 @@ public class OutlookInfo : IOutlookInfo
 
     private const string InstallSubKey = "InstallRoot";
 
-    private const string PathRegkey = "Path";
+    private const string PathValue = "Path";
 
     private const string VstoBuiltInRegkey = "SOFTWARE\\Microsoft\\VSTO Runtime Setup\\v4";
 
@@ -638,8 +638,8 @@ public class OutlookInfo : IOutlookInfo
         // Reset so a candidate that fails here leaves no directory from an earlier candidate.
         s_installationDirectory = null;
         string installRootKeyPath = regkeyPath + "\\" + InstallSubKey;
-        string pathValueLocation = installRootKeyPath + "\\" + PathRegkey;
-        string installationDirectory = localMachine.ReadString(installRootKeyPath, PathRegkey);
+        string pathValueLocation = installRootKeyPath + "\\" + PathValue;
+        string installationDirectory = localMachine.ReadString(installRootKeyPath, PathValue);
         // A missing value leads to a false result without a warning. The warning below is only for
         // a recorded path that does not exist.
         bool directoryExists = Directory.Exists(installationDirectory);
